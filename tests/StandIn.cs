@@ -49,7 +49,8 @@ namespace Tests
 
         public void Dispose()
         {
-            process.Kill();
+            // SIGTERM, so that the stand-in deletes its data file as it exits.
+            Process.Start("kill", process.Id.ToString()).WaitForExit();
             process.WaitForExit();
         }
     }

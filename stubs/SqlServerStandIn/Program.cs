@@ -11,6 +11,7 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Microsoft.Data.Sqlite;
@@ -26,7 +27,8 @@ class Program
         user = args[3];
         password = args[4];
         dataFile = Path.Combine(Path.GetTempPath(), "sqlserver-standin-" + Guid.NewGuid().ToString("N") + ".db");
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(dataFile);
+        PosixSignalRegistration[] cleanUp = { PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => File.Delete(dataFile)),
+            PosixSignalRegistration.Create(PosixSignal.SIGINT, c => File.Delete(dataFile)) };
         using (SqliteConnection db = Session.Open())
         using (SqliteCommand schema = new SqliteCommand(File.ReadAllText(args[1]), db))
             schema.ExecuteNonQuery();
@@ -37,6 +39,7 @@ class Program
         {
             TcpClient client = listener.AcceptTcpClient();
             new Thread(() => new Session(client).Run()) { IsBackground = true }.Start();
+            GC.KeepAlive(cleanUp);
         }
     }
 
