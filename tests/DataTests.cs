@@ -58,26 +58,34 @@ namespace Tests
         }
 
         [Fact]
-        public void TicketMissingALineIsHeldBack()
+        public void TicketComesBackOnlyWhenAllItsLinesAreThere()
         {
-            MT_CMD_A046 ticket = Sales.Ticket(7, 70, 2);
-            ticket.Details = ticket.Details.Take(1).ToArray();
-            Save(7, ticket);
+            MT_CMD_A046 missingLine = Sales.Ticket(7, 70, 2);
+            missingLine.Details = missingLine.Details.Take(1).ToArray();
+            MT_CMD_A046 printedEarlier = Sales.Ticket(7, 71, 2);
+            foreach (TradeDetail detail in printedEarlier.Details)
+                detail.PrintTime = detail.TradeTime = Sales.Time.AddDays(-2);
+            MT_CMD_A046 tooOld = Sales.Ticket(7, 72, 1);
+            tooOld.Details[0].PrintTime = tooOld.Details[0].TradeTime = Sales.Time.AddDays(-4);
+            Save(7, missingLine, printedEarlier, tooOld);
 
-            Assert.Empty(Output(7));
+            Assert.Equal(71, Output(7).Single().Total.TicketNo);
         }
 
         [Fact]
         public void SeveralScalesComeBackUnderTheirDeviceIDs()
         {
             Save(2, Sales.Ticket(2, 20, 1));
-            Save(3, Sales.Ticket(3, 30, 3));
+            TradeDetail paid = Sales.Detail(3, 31, 1);
+            paid.Payment = 3;
+            Save(3, Sales.Ticket(3, 30, 3), Sales.Line(paid));
 
             Assert.True(component.OutputData(new List<MTStdScaleInfo> { Sales.Scale(2), Sales.Scale(3) },
                 out Dictionary<string, MT_CMD_Data<MT_CMD_A046>> trades, out ReceiveTradeException exception), exception?.ToString());
 
             Assert.Equal(20, trades["device2"].Items.Single().Total.TicketNo);
-            Assert.Equal(3, trades["device3"].Items.Single().Details.Length);
+            Assert.Equal(3, trades["device3"].Items.Single(r => r.Total.TicketNo == 30).Details.Length);
+            Assert.Equal("D3-31-1", trades["device3"].Items.Single(r => r.Total.TicketNo == 31).Details.Single().FlowNo);
         }
 
         [Fact]

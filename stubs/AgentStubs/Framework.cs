@@ -44,7 +44,7 @@ namespace PRIRONOR.Framework.LogManager
 
         public static void WriteLog(string message, Exception exception, LogLevel level)
         {
-            WriteLog(message + Environment.NewLine + exception, level);
+            WriteLog(message + " (" + exception.GetType().Name + ": " + exception.Message + ")", level);
         }
     }
 }
