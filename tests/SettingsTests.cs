@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Linq;
+using System.Reflection;
+using System.Resources;
 using System.Windows.Forms;
 using MTCommonAgent.ReceiveTradeTask.Interface.SettingComponent;
-using System.Resources;
 using Xunit;
 
 namespace Tests
@@ -43,7 +43,7 @@ namespace Tests
             Assert.Equal(!encrypt, text.Contains("txtSqlPassword-value"));
             Assert.True(Plugin.Component(file).Used);
         }
-    
+
         [Theory]
         [InlineData(StandIn.Password, "ConnectionOK")]
         [InlineData("wrong", "ConnectionFailed")]

@@ -56,6 +56,7 @@ class Program
         SqliteTransaction transaction;
         long transactionId;
         int packetSize = 4096;
+        bool loggedIn;
 
         public Session(TcpClient client)
         {
@@ -84,6 +85,8 @@ class Program
                 {
                     while (ReadMessage(out byte type, out bool reset, out byte[] message))
                     {
+                        if (type != 0x12 && type != 0x10 && !loggedIn)
+                            return;
                         if (reset && transaction != null)
                             EndTransaction(false);
                         Tokens reply = new Tokens();
@@ -204,7 +207,7 @@ class Program
             reply.Token(0xAD, ack.ToArray());
             reply.EnvChange(4, Tokens.BVarChar(packetSize.ToString()), Tokens.BVarChar("4096"));
             reply.Done(Done, 0, 0, 0);
-            return true;
+            return loggedIn = true;
         }
 
         /// <summary>A LOGIN7 string: its offset and length in characters stand at the given place.</summary>
