@@ -238,15 +238,17 @@ class Program
             ushort nameLength = r.UShort();
             string procedure = nameLength == 0xFFFF ? "#" + r.UShort() : r.Chars(nameLength);
             r.UShort();
-            List<object> values = new List<object>();
+            // sp_executesql's first two parameters are the statement and its parameter list.
+            string statement = null;
             List<SqliteParameter> parameters = new List<SqliteParameter>();
-            while (!r.End)
+            for (int index = 0; !r.End; index++)
             {
                 string name = r.Chars(r.Byte());
                 r.Byte();
                 object value = r.Value();
-                values.Add(value);
-                if (name.Length > 0 && values.Count > 2)
+                if (index == 0)
+                    statement = (string)value;
+                else if (index > 1)
                     parameters.Add(new SqliteParameter(name, value ?? DBNull.Value));
             }
             if (procedure != "#10" && procedure.ToLowerInvariant() != "sp_executesql")
@@ -255,7 +257,7 @@ class Program
                 reply.Done(DoneProc, DoneError, 0, 0);
                 return;
             }
-            Execute((string)values[0], parameters, reply, DoneInProc);
+            Execute(statement, parameters, reply, DoneInProc);
             reply.Byte(0x79);
             reply.Bytes(BitConverter.GetBytes(0));
             reply.Done(DoneProc, 0, 0, 0);
