@@ -23,12 +23,10 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
     public class SqlServer : AbstractDBComponent
     {
         /// <summary>
-        /// Gate shared by save, output and delete: each waits until it is signalled, resets it for
-        /// the duration of its work and sets it again in finally. WaitOne and Reset are two
-        /// separate steps, so two threads that both pass WaitOne before either resets can run at
-        /// once.
+        /// Gate shared by save, output and delete: each waits until it is signalled, which lets
+        /// one caller through and resets the gate in the same step, and sets it again in finally.
         /// </summary>
-        ManualResetEvent _waitHandle;
+        AutoResetEvent _waitHandle;
 
         /// <summary>
         /// Starts signalled so the first caller does not block.
@@ -36,7 +34,7 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
         public SqlServer()
         {
             //信号量初始化有信号（可通过）
-            _waitHandle = new ManualResetEvent(true);
+            _waitHandle = new AutoResetEvent(true);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using MTCommonAgent.ReceiveTradeTask.Interface;
 using MTCommonAgent.ReceiveTradeTask.Interface.DBComponent;
 using MTCommonAgent.ReceiveTradeTask.SqlServer.Entity;
@@ -55,6 +56,19 @@ namespace Tests
             Assert.Equal(12.5m, ticket.Details[0].TotalPrice);
             Assert.Equal("D1-11-1", receipts.Single(r => r.Total.TicketNo == 11).Details.Single().FlowNo);
             Assert.Equal(2, receipts.Single(r => r.Total.TicketNo == 12).Total.SubNo);
+        }
+
+        [Fact]
+        public async Task SalesSavedAtOnceAreStoredOnce()
+        {
+            MT_CMD_A046[] sales = Enumerable.Range(90, 10).Select(ticket => Sales.Ticket(9, ticket, 10)).ToArray();
+            MT_CMD_A046[] reversed = sales.Reverse().Select(sale => Sales.Line(sale.Details[0])).ToArray();
+            foreach (MT_CMD_A046 sale in reversed)
+                sale.Details = sales.Single(s => s.TicketNo == sale.TicketNo).Details.Reverse().ToArray();
+
+            await Task.WhenAll(Enumerable.Range(0, 8).Select(i => Task.Factory.StartNew(() => Save(9, i % 2 == 0 ? sales : reversed), TaskCreationOptions.LongRunning)));
+
+            Assert.All(Output(9), receipt => Assert.Equal(10, receipt.Details.Length));
         }
 
         [Fact]
