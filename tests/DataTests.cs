@@ -61,14 +61,16 @@ namespace Tests
         [Fact]
         public async Task SalesSavedAtOnceAreStoredOnce()
         {
-            MT_CMD_A046[] sales = Enumerable.Range(90, 10).Select(ticket => Sales.Ticket(9, ticket, 10)).ToArray();
-            MT_CMD_A046[] reversed = sales.Reverse().Select(sale => Sales.Line(sale.Details[0])).ToArray();
-            foreach (MT_CMD_A046 sale in reversed)
-                sale.Details = sales.Single(s => s.TicketNo == sale.TicketNo).Details.Reverse().ToArray();
+            MT_CMD_A046[] sales = Enumerable.Range(90, 20).Select(ticket => Sales.Ticket(9, ticket, 10)).ToArray();
+            MT_CMD_A046[] reversed = sales.Reverse().Select(sale =>
+                new MT_CMD_A046 { TicketNo = sale.TicketNo, ScaleNo = sale.ScaleNo, Details = sale.Details.Reverse().ToArray() }).ToArray();
 
             await Task.WhenAll(Enumerable.Range(0, 8).Select(i => Task.Factory.StartNew(() => Save(9, i % 2 == 0 ? sales : reversed), TaskCreationOptions.LongRunning)));
 
-            Assert.All(Output(9), receipt => Assert.Equal(10, receipt.Details.Length));
+            MT_CMD_A046[] receipts = Output(9);
+
+            Assert.Equal(20, receipts.Length);
+            Assert.All(receipts, receipt => Assert.Equal(10, receipt.Details.Length));
         }
 
         [Fact]
