@@ -11,7 +11,6 @@ using PRIRONOR.Common.Encrypt;
 using PRIRONOR.Common.AgentParams;
 using MTStdDataExchange.Entity;
 using MTCommonAgent.ReceiveTradeTask.Interface;
-using MTCommonAgent.ReceiveTradeTask.SqlServer;
 using MTCommonAgent.ReceiveTradeTask.SqlServer.Entity;
 
 namespace MTCommonAgent.ReceiveTradeTask.SqlServer
@@ -44,7 +43,7 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
         {
             base.Init(file);
 
-            SqlServerSettings settings = (SqlServerSettings)ConfigManager.ReadConfig<SqlServerSettings>(ConfigFile);
+            SqlServerSettings settings = ConfigManager.ReadConfig<SqlServerSettings>(ConfigFile);
             // A settings file whose Name is not this exact string is treated as belonging to
             // another database type, and the component is marked unused whatever its Used flag
             // says.
@@ -651,7 +650,7 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
         /// </summary>
         private string GetConnectionString()
         {
-            SqlServerSettings sqlsetting = (SqlServerSettings)ConfigManager.ReadConfig<SqlServerSettings>(ConfigFile);
+            SqlServerSettings sqlsetting = ConfigManager.ReadConfig<SqlServerSettings>(ConfigFile);
 
             if (sqlsetting.Enctypt)
             {
