@@ -71,7 +71,6 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
                 //保存数据
 
                 _waitHandle.WaitOne();
-                _waitHandle.Reset();
 
                 if (data.Details != null && data.Details.Length > 0)
                     if (!this.SaveDetails(scale, data.Details, ref exception))
@@ -120,7 +119,6 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
             try
             {
                 _waitHandle.WaitOne();
-                _waitHandle.Reset();
 
                 using (TradeContext tradecontext = new TradeContext(GetConnectionString()))
                 {
@@ -411,7 +409,6 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
             try
             {
                 _waitHandle.WaitOne();
-                _waitHandle.Reset();
 
                 if (scale == null)
                 {
@@ -515,7 +512,6 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
             try
             {
                 _waitHandle.WaitOne();
-                _waitHandle.Reset();
 
                 using (TradeContext tradecontext = new TradeContext(GetConnectionString()))
                 {
@@ -567,7 +563,6 @@ namespace MTCommonAgent.ReceiveTradeTask.SqlServer
             try
             {
                 _waitHandle.WaitOne();
-                _waitHandle.Reset();
 
                 if (trades == null)
                 {
